@@ -50,6 +50,7 @@ namespace KNmPropaBD.ServiceReference {
         /// Método que devuelve resultado de proveedores
         /// </summary>
         [System.ServiceModel.OperationContractAttribute(Action="http://kactus/IKNmPropaWCF/AS_GetProviderNames", ReplyAction="http://kactus/IKNmPropaWCF/AS_GetProviderNamesResponse")]
+        [System.ServiceModel.ServiceKnownTypeAttribute(typeof(object[]))]
         object AS_GetProviderNames();
         
         /// <summary>
