@@ -42,6 +42,9 @@ namespace KNmPropaBD.Tests
                 Assert.Contains("Usuario vacío", error);
                 Assert.Equal(0, propa.ProgramLogin(new object[] { "ana" }, out datos, out error));
                 Assert.Equal("ana", ((object[])datos)[0]);
+                propa.Set_Appserver("localhost", "1");
+                Assert.Equal(1, propa.ProgramLogin(new object[] { "ana" }, out datos, out error));
+                Assert.Contains("localhost", error);
             }
         }
 
