@@ -13,9 +13,9 @@ namespace KNmPropaBD
         /// <summary>
         /// Método que recibe los valores que necesita el servicio para establecer la conexión con el servicio WCF
         /// </summary>
-        /// <param name="valueA">Data string A</param>
-        /// <param name="valueB">Data string B</param>
-        void Set_Appserver(string valueA, string valueB);
+        /// <param name="pStServidor">Nombre del servidor de aplicaciones</param>
+        /// <param name="pStPuerto">Puerto del servidor de aplicaciones</param>
+        void Set_Appserver(string pStServidor, string pStPuerto);
 
         /// <summary>
         /// Método que actualiza hora de acceso a la aplicación

@@ -18,8 +18,8 @@ namespace KNmPropaBD
         private object g_data_out;
         private string g_Txterror;
 
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_puerto;
 
         private const string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
@@ -31,7 +31,7 @@ namespace KNmPropaBD
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
         }
@@ -253,11 +253,11 @@ namespace KNmPropaBD
 
         #region IKNmPropa
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStPuerto)
         {
-            this.g_valueA = valueA;
-            this.g_valueB = valueB;
-            com = new ServiceWrapper<IKNmPropaWCF>(valueA, valueB).Channel;
+            this.g_servidor = pStServidor;
+            this.g_puerto = pStPuerto;
+            com = new ServiceWrapper<IKNmPropaWCF>(pStServidor, pStPuerto).Channel;
         }
 
         public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
