@@ -152,7 +152,7 @@ namespace KNmPropaBD
         {
             try
             {
-                return (com.AS_GetProviderNames());
+                return com.AS_GetProviderNames();
             }
             catch (FaultException e)
             {
@@ -161,7 +161,7 @@ namespace KNmPropaBD
             catch (CommunicationException)
             {
                 this.InicializaServer();
-                return (com.AS_GetProviderNames());
+                return com.AS_GetProviderNames();
             }
             catch (TimeoutException e)
             {
@@ -506,7 +506,7 @@ namespace KNmPropaBD
             if (com != null)
             {
                 if (((IClientChannel)com).State == CommunicationState.Faulted) ((IClientChannel)com).Abort();
-                else ((ICommunicationObject)(IClientChannel)com).Close();
+                else ((IClientChannel)com).Close();
             }
         }
 
