@@ -265,11 +265,10 @@ namespace KNmPropaBD
             try
             {
                 g_data_in = p_data_in;
-                object[] pData_in = (object[])p_data_in;
                 object[] pData_out;
-                int a = com.ProgramLogin(pData_in, out pData_out, out p_txtError);
+                int resultado = com.ProgramLogin((object[])p_data_in, out pData_out, out p_txtError);
                 p_data_out = pData_out;
-                return a;
+                return resultado;
             }
             catch (FaultException e)
             {
@@ -306,9 +305,9 @@ namespace KNmPropaBD
             try
             {
                 object[] pData_out;
-                int a = com.Generic(pData_in, out pData_out);
+                int resultado = com.Generic(pData_in, out pData_out);
                 pDataOUT = pData_out;
-                return a;
+                return resultado;
             }
             catch (FaultException e)
             {
@@ -381,9 +380,8 @@ namespace KNmPropaBD
         {
             try
             {
-                object[] pArray = (object[])pArrPrograma;
                 object[] pDataOut;
-                com.BuscarPathProgramaArreglo(pArray, pStParams, pStTipUsua, pStCodUsua, out pDataOut);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out pDataOut);
                 pDataOUT = pDataOut;
             }
             catch (FaultException e)
@@ -408,8 +406,7 @@ namespace KNmPropaBD
         {
             try
             {
-                object[] pArray = (object[])pDataIN;
-                return com.GenerarRMT(pArray);
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException e)
             {
@@ -433,8 +430,7 @@ namespace KNmPropaBD
         {
             try
             {
-                object[] pArray = (object[])pDataIN;
-                com.AsignaEmpresa(pArray);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException e)
             {
@@ -458,11 +454,10 @@ namespace KNmPropaBD
         {
             try
             {
-                object[] pDataInV = (object[])pDataIN;
                 object[] pDataOut;
-                int x = com.EjecutarSQL(pDataInV, out pDataOut, out pStError);
+                int resultado = com.EjecutarSQL((object[])pDataIN, out pDataOut, out pStError);
                 pDataOUT = pDataOut;
-                return x;
+                return resultado;
             }
             catch (FaultException e)
             {
@@ -471,20 +466,18 @@ namespace KNmPropaBD
             catch (CommunicationException)
             {
                 this.InicializaServer();
-                object[] pDataInV = (object[])pDataIN;
                 object[] pDataOut;
-                int x = com.EjecutarSQL(pDataInV, out pDataOut, out pStError);
+                int resultado = com.EjecutarSQL((object[])pDataIN, out pDataOut, out pStError);
                 pDataOUT = pDataOut;
-                return x;
+                return resultado;
             }
             catch (TimeoutException)
             {
                 this.InicializaServer();
-                object[] pDataInV = (object[])pDataIN;
                 object[] pDataOut;
-                int x = com.EjecutarSQL(pDataInV, out pDataOut, out pStError);
+                int resultado = com.EjecutarSQL((object[])pDataIN, out pDataOut, out pStError);
                 pDataOUT = pDataOut;
-                return x;
+                return resultado;
             }
             catch (Exception e)
             {
